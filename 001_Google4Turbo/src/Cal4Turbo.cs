@@ -279,7 +279,7 @@ namespace Google4Turbo
                 cFeed.Entries.Add(e);
                 // Sends a batch every 100 entries and once more for the last entry, for example
                 // 250 queued entries go as 100, 100 and 50.
-                if (c / 100 == Math.Round((float)c / 100) | c == BatchEvents.Count)
+                if (c / 100 == Math.Ceiling((float)c / 100) | c == BatchEvents.Count)
                 {
                     EventFeed cFeedExec = (EventFeed)Service.Batch(cFeed, FeedBatchUri);
                     cFeed.Entries.Clear();
