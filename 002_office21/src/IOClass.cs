@@ -28,8 +28,8 @@ namespace office21
             int step;
             string path;
 
-                //Delete files of changes
-            if (File.Exists(directoryHolder + fileName))
+                //Delete files of changes, unless the holder folder is where bookSave writes the workbook
+            if (directoryHolder != directoryName && File.Exists(directoryHolder + fileName))
             {
                 Console.Write("deleteHtml......File.Exists  =  " + directoryHolder + fileName + "\n");
                 try
