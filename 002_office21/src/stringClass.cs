@@ -18,10 +18,10 @@ namespace office21
 
             if (mLength < sLength) return -2;
 
-            for (j = 0, i = firstPosition; i < mLength; i++)
+            for (j = 0, i = firstPosition; i <= mLength; i++)
             {
-                // The candidate start is length minus i, so i = 1 tests the last character. Index
-                // 0 is never reached, so a match at the very start is not found.
+                // The candidate start is length minus i, so i = 1 tests the last character and
+                // i = length the first.
                 j = mainText.Length - i;
                 CtemText = "";
                 step = mainText.Substring(j, mainText.Length - j);
