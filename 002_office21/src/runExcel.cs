@@ -150,10 +150,10 @@ namespace office21
             Console.Write(" Begin conversion sell format. 40 columns and 80 rows!\n");
             ConsoleSpiner spin = new ConsoleSpiner();
             Console.Write("Working....");
-            // Both bounds are exclusive, so columns 1 to 39 and rows 1 to 79 are scanned, one cell
-            // at a time. The r and c parameters are not used.
-            for (int i = 1; i < 40; i++)
-                for (int j = 1; j < 80; j++)
+            // Columns 1 to 40 and rows 1 to 80 are scanned, one cell at a time. The r and c
+            // parameters are not used.
+            for (int i = 1; i <= 40; i++)
+                for (int j = 1; j <= 80; j++)
                 {
                     // Only cells formatted as text ("@") are changed to General.
                     if ((string)((Microsoft.Office.Interop.Excel.Range)lSheet.Cells[j, i]).NumberFormat == "@") SetCustomFormat("General", j, i);
