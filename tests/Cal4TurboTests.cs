@@ -25,15 +25,21 @@ namespace Tests
             cal.CreateEvent(extid, Day, Day.AddDays(day), Day.AddDays(day).AddHours(1), title, "", "", "");
         }
 
+        /// <summary>A signed-in Cal4Turbo whose default calendar holds events of these extids, queried again.</summary>
+        static Cal4Turbo WithEvents(string account, params string[] extids)
+        {
+            Cal4Turbo cal = SignedIn(account);
+            foreach (string extid in extids) Create(cal, extid, 0);
+            cal.Batch();
+            cal.Query("", Day);
+            return cal;
+        }
+
         [Fact]
         public void SignInIsNeededAndSelectsTheAccount()
         {
             Assert.ThrowsAny<Exception>(() => new Cal4Turbo().Query("", Day));
-            Cal4Turbo ann = SignedIn("signin-ann");
-            Create(ann, "1", 0);
-            ann.Batch();
-            ann.Query("", Day);
-            Assert.Equal(1, ann.EventsCount);
+            Assert.Equal(1, WithEvents("signin-ann", "1").EventsCount);
             Assert.Equal(0, SignedIn("signin-bob").EventsCount);
         }
 
@@ -63,10 +69,7 @@ namespace Tests
         [Fact]
         public void QueryReturnsMoreThanOnePageWhole()
         {
-            Cal4Turbo cal = SignedIn("pages");
-            for (int i = 0; i < 250; i++) Create(cal, i.ToString(), 0);
-            cal.Batch();
-            cal.Query("", Day);
+            Cal4Turbo cal = WithEvents("pages", Enumerable.Range(0, 250).Select(i => i.ToString()).ToArray());
             Assert.Equal(250, cal.EventsCount);
             Assert.Equal("249", cal.GetEventProp(250, "extid"));
         }
@@ -90,17 +93,8 @@ namespace Tests
         [Fact]
         public void FindDuplicatesListsEachRepeatedIdOnce()
         {
-            Cal4Turbo cal = SignedIn("duplicates");
-            foreach (string id in new[] { "7", "1", "7", "12", "7", "12" }) Create(cal, id, 0);
-            cal.Batch();
-            cal.Query("", Day);
-            Assert.Equal("7,12", cal.FindDuplicates());
-            Cal4Turbo single = SignedIn("noduplicates");
-            Create(single, "1", 0);
-            Create(single, "2", 0);
-            single.Batch();
-            single.Query("", Day);
-            Assert.Equal("", single.FindDuplicates());
+            Assert.Equal("7,12", WithEvents("duplicates", "7", "1", "7", "12", "7", "12").FindDuplicates());
+            Assert.Equal("", WithEvents("noduplicates", "1", "2").FindDuplicates());
         }
 
         [Fact]
@@ -120,10 +114,7 @@ namespace Tests
         [Fact]
         public void UpdateEventReplacesTheEvent()
         {
-            Cal4Turbo cal = SignedIn("update");
-            Create(cal, "1", 0, "old");
-            cal.Batch();
-            cal.Query("", Day);
+            Cal4Turbo cal = WithEvents("update", "1");
             cal.UpdateEvent(1, Day.AddDays(1), Day.AddHours(3), Day.AddHours(4), "new", "", "", "");
             cal.Batch();
             cal.Query("", Day);
@@ -137,11 +128,7 @@ namespace Tests
         [Fact]
         public void DeleteEventRemovesTheEvent()
         {
-            Cal4Turbo cal = SignedIn("delete");
-            Create(cal, "1", 0);
-            Create(cal, "2", 0);
-            cal.Batch();
-            cal.Query("", Day);
+            Cal4Turbo cal = WithEvents("delete", "1", "2");
             cal.DeleteEvent(1);
             cal.Batch();
             cal.Query("", Day);
@@ -152,12 +139,8 @@ namespace Tests
         [Fact]
         public void BatchSendsTheQueueAndFailedEventsDataJoinsTheRejected()
         {
-            Cal4Turbo cal = SignedIn("batch");
-            Create(cal, "1", 0, "a");
-            Create(cal, "2", 0, "b");
-            cal.Batch();
+            Cal4Turbo cal = WithEvents("batch", "1", "2");
             Assert.Equal("", cal.FailedEventsData(";"));
-            cal.Query("", Day);
             Cal4Turbo other = SignedIn("batch");
             other.DeleteEvent(1);
             other.DeleteEvent(2);
