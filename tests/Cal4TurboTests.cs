@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Google.GData.Calendar;
-using Google.GData.Extensions;
 using Google4Turbo;
 using Xunit;
 

@@ -93,7 +93,7 @@ namespace Google.GData.Calendar
         {
             lock (Accounts)
             {
-                Find(query.Uri);
+                Find(query.Uri); // signed in, and the address names one of the account's feeds
                 CalendarFeed feed = new CalendarFeed(query.Uri);
                 foreach (Calendar c in CalendarsOf(account))
                     feed.Entries.Add(new CalendarEntry { Title = { Text = c.Title }, Id = new AtomId(Feeds + "default/allcalendars/full/" + c.Id) });
