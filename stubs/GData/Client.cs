@@ -1,5 +1,5 @@
 // Stand-in for the Google Data client library (Atom feeds, entries and batch data), written
-// from Cal4Turbo's calls; the service behind it lives in CalendarService.cs.
+// from Cal4Turbo's calls; the service behind it lives in Calendar.cs.
 using System;
 using System.Collections.Generic;
 using System.IO;
