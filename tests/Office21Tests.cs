@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>One class, so that its tests run one after another: runExcel takes the last EXCEL process.</summary>
+    /// <summary>One class, so that its tests run one after another: runExcel takes the EXCEL process that was not running before.</summary>
     public class Office21Tests
     {
         /// <summary>A new folder, ending with a separator as IOClass's prefixes do.</summary>

@@ -24,10 +24,11 @@ namespace office21
         {
             try
             {
+                // The instance just started is the process named EXCEL that was not running before. Its
+                // id is kept so that only this one is killed later, leaving other open instances alone.
+                int[] running = Process.GetProcessesByName("EXCEL").Select(p => p.Id).ToArray();
                 oExcel = new Application();
-                // The instance just started is taken to be the last process named EXCEL. Its id is
-                // kept so that only this one is killed later, leaving other open instances alone.
-                excelProc = Process.GetProcessesByName("EXCEL").Last();
+                excelProc = Process.GetProcessesByName("EXCEL").Last(p => !running.Contains(p.Id));
                 processId = excelProc.Id;
                 // The culture is switched before any workbook call so that interop calls run under
                 // en-US.
