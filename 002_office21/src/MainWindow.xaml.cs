@@ -60,7 +60,7 @@ namespace office21
             textbox1.Text += "Begin rx.oExcel.Quit..........Execute! \n";
             // Quit runs before the ".files" cleanup, so Excel is no longer running when those
             // exports are deleted.
-            rx.oExcel.Quit();
+            rx.oExcel?.Quit();
             textbox1.Text += "Excel.Quit()..........Execute! \n";
             
             bool flag=false;

@@ -110,7 +110,7 @@ namespace office21
         {
             // Quit comes first and references are dropped before the kill, so only an instance
             // that is still running is force-ended.
-            oExcel.Quit();
+            oExcel?.Quit();
             oBook = null;
             lSheet = null;
             GC.Collect();
