@@ -60,8 +60,8 @@ namespace Google4Turbo
                     {
                         // The last segment of the calendar entry id is used as the calendar part
                         // of the event feed address.
-                        string[] var = c.Id.Uri.Content.Split('/');
-                        uri = new Uri("https://www.google.com/calendar/feeds/" + var[var.Length - 1] + "/private/full");
+                        string[] segments = c.Id.Uri.Content.Split('/');
+                        uri = new Uri("https://www.google.com/calendar/feeds/" + segments[segments.Length - 1] + "/private/full");
                         break;
                     }
             }
