@@ -9,9 +9,9 @@ namespace office21
         /// </summary>
         public int SeekReverse(string mainText, int firstPosition, string simpleString)
         {
-            string CtemText;
+            string matchedText;
             int j, i;
-            string step;
+            string tail;
             int c = 0;
             int sLength = simpleString.Length;
             int mLength = mainText.Length;
@@ -23,19 +23,19 @@ namespace office21
                 // The candidate start is length minus i, so i = 1 tests the last character and
                 // i = length the first.
                 j = mainText.Length - i;
-                CtemText = "";
-                step = mainText.Substring(j, mainText.Length - j);
-                if (step.Length >= simpleString.Length)
+                matchedText = "";
+                tail = mainText.Substring(j, mainText.Length - j);
+                if (tail.Length >= simpleString.Length)
                     if (mainText[j] == simpleString[0])
                     {
                         // A partial match builds a shorter string, so only a full match compares
                         // equal.
                         for (c = 0; c < sLength; c++)
                             if (mainText[j + c] == simpleString[c])
-                                CtemText += mainText[j + c];
+                                matchedText += mainText[j + c];
                                 
                     }
-                if (string.Compare(CtemText, simpleString) == 0)    
+                if (string.Compare(matchedText, simpleString) == 0)    
                     return j;
             }
             return -1;
@@ -43,9 +43,9 @@ namespace office21
         //-------------------------------------------
         public int Seek(string mainText, int firstPosition, string simpleString)
         {
-            string CtemText;
+            string matchedText;
             int j, i;
-            string step;
+            string tail;
             int c = 0;
             int sLength = simpleString.Length;
             int mLength = mainText.Length;
@@ -55,17 +55,17 @@ namespace office21
             for (j = 0, i = firstPosition; i < mLength; i++)
             {
                 j = i;
-                CtemText = "";
-                step = mainText.Substring(j, mainText.Length - j);
-                if (step.Length >= simpleString.Length)
+                matchedText = "";
+                tail = mainText.Substring(j, mainText.Length - j);
+                if (tail.Length >= simpleString.Length)
                     if (mainText[j] == simpleString[0])
                     {
                         for (c = 0; c < sLength; c++)
                             if (mainText[j + c] == simpleString[c])
-                                CtemText += mainText[j + c];
+                                matchedText += mainText[j + c];
                                 
                     }
-                if (string.Compare(CtemText, simpleString) == 0)    
+                if (string.Compare(matchedText, simpleString) == 0)    
                     return j;
             }
             return -1;
