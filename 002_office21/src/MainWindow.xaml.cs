@@ -35,23 +35,23 @@ namespace office21
         void body()
         {
             int xlLandscape = 0; //  0 - Portrait orientation, otherwise Landscape orientation
-            string directHolder = args[1];
-            string pathName = directHolder;
-            string directHolderTrue = directHolder;
+            string fileName = args[1];
+            string pathName = fileName;
+            string directoryHolder = fileName;
 
             // Splits the path at its last backslash: "C:\dir\a.xls" gives the name "a.xls" and the
             // folder "C:\dir\", used both for saving and for cleanup.
             int step = new stringClass().SeekReverse(pathName, 0, "\\");
-            directHolder = pathName.Substring(step + 1, pathName.Length - (step + 1));
+            fileName = pathName.Substring(step + 1, pathName.Length - (step + 1));
             pathName = pathName.Substring(0, step)+"\\";
-            directHolderTrue = pathName;
+            directoryHolder = pathName;
             textbox1.Text = "Begin! \n " + pathName + "\n ";
            
-            IOClass io = new IOClass(directHolder, pathName,directHolderTrue);
+            IOClass io = new IOClass(fileName, pathName,directoryHolder);
             
             runExcel rx = new runExcel();
-            textbox1.Text += directHolderTrue + directHolder + "\n";
-            Workbook book = rx.run(directHolderTrue + directHolder, true, xlLandscape, io);
+            textbox1.Text += directoryHolder + fileName + "\n";
+            Workbook book = rx.run(directoryHolder + fileName, true, xlLandscape, io);
 
             textbox1.Text += "Begin bookSave..........Execute! \n";
             // Called even when run returned null, and the failure is then only logged.
@@ -70,7 +70,7 @@ namespace office21
                 string path_ = new getExcel().get();
                 // The saved workbook is opened through the shell, with the Excel path passed as
                 // its argument string.
-                Process.Start(pathName + directHolder, path_);
+                Process.Start(pathName + fileName, path_);
             }
             else {
                 rx.killProcessApplication();
