@@ -63,14 +63,11 @@ namespace office21
             rx.oExcel?.Quit();
             textbox1.Text += "Excel.Quit()..........Execute! \n";
             
-            bool flag=false;
-            if (book!=null) flag = true;
             io.deleteHtml();
-            if (flag) {
-                string path_ = new getExcel().get();
+            if (book!=null) {
                 // The saved workbook is opened through the shell, with the Excel path passed as
                 // its argument string.
-                Process.Start(pathName + fileName, path_);
+                Process.Start(pathName + fileName, new getExcel().get());
             }
             else {
                 rx.killProcessApplication();
