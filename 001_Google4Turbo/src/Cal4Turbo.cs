@@ -294,13 +294,13 @@ namespace Google4Turbo
 
         public string FailedEventsData(string sDlm)
         {
-            string sMidx = "";
+            string sData = "";
             foreach (EventEntry e in FailedEvents)
-                sMidx = sMidx + e.BatchData.Id + " - " + e.BatchData.Status.Reason + sDlm;
+                sData = sData + e.BatchData.Id + " - " + e.BatchData.Status.Reason + sDlm;
             // Drops the trailing delimiter, for example "a - x;b - y;" becomes "a - x;b - y;"
             // without the final ";".
-            if (sMidx != "") sMidx = sMidx.Remove(sMidx.Length - sDlm.Length);
-            return sMidx;
+            if (sData != "") sData = sData.Remove(sData.Length - sDlm.Length);
+            return sData;
         }
 
     }
