@@ -25,7 +25,7 @@ namespace office21
         //-----------------------------------Delete files and directories----------------------------------
         public bool deleteHtml()
         {
-            int step;
+            int dotPosition;
             string path;
 
                 //Delete files of changes, unless the holder folder is where bookSave writes the workbook
@@ -47,11 +47,11 @@ namespace office21
             }
 
                 //Delete sublist 
-            step = new stringClass().SeekReverse(fileName, 0, ".");
+            dotPosition = new stringClass().SeekReverse(fileName, 0, ".");
             // The exported folder name is the file name cut before its last dot plus ".files", as
             // in "report.xls" giving "report.files". A name with no dot makes the search return a
             // negative value and Substring throw.
-            path = directoryHolder + fileName.Substring(0, step) + ".files";
+            path = directoryHolder + fileName.Substring(0, dotPosition) + ".files";
             if (Directory.Exists(path))
             {
                 try

@@ -41,9 +41,9 @@ namespace office21
 
             // Splits the path at its last backslash: "C:\dir\a.xls" gives the name "a.xls" and the
             // folder "C:\dir\", used both for saving and for cleanup.
-            int step = new stringClass().SeekReverse(pathName, 0, "\\");
-            fileName = pathName.Substring(step + 1, pathName.Length - (step + 1));
-            pathName = pathName.Substring(0, step)+"\\";
+            int slashPosition = new stringClass().SeekReverse(pathName, 0, "\\");
+            fileName = pathName.Substring(slashPosition + 1, pathName.Length - (slashPosition + 1));
+            pathName = pathName.Substring(0, slashPosition)+"\\";
             directoryHolder = pathName;
             textbox1.Text = "Begin! \n " + pathName + "\n ";
            
