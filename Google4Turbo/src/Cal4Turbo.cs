@@ -297,8 +297,7 @@ namespace Google4Turbo
             string sData = "";
             foreach (EventEntry e in FailedEvents)
                 sData = sData + e.BatchData.Id + " - " + e.BatchData.Status.Reason + sDlm;
-            // Drops the trailing delimiter, for example "a - x;b - y;" becomes "a - x;b - y;"
-            // without the final ";".
+            // Drops the trailing delimiter, for example "a - x;b - y;" becomes "a - x;b - y".
             if (sData != "") sData = sData.Remove(sData.Length - sDlm.Length);
             return sData;
         }
