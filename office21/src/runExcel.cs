@@ -32,7 +32,7 @@ namespace office21
                 processId = excelProc.Id;
                 // The culture is switched before any workbook call so that interop calls run under
                 // en-US.
-                Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-US");
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
                 oBook = oExcel.Workbooks.Open(aPath, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
                 
                 Console.Write("createExcelApplication..........Execute! \n");
@@ -85,8 +85,8 @@ namespace office21
                     // and ends the whole sheet step.
                     lSheet.Shapes.AddPicture(
                        shape.AlternativeText,
-                       Microsoft.Office.Core.MsoTriState.msoFalse,
-                       Microsoft.Office.Core.MsoTriState.msoTrue,
+                       MsoTriState.msoFalse,
+                       MsoTriState.msoTrue,
                        shape.Left, shape.Top, shape.Width, shape.Height);
                     shape.Delete();
                     pos -= 1;
@@ -137,7 +137,7 @@ namespace office21
 
             // The existence check comes after the file has already been opened, so an open failure
             // returns null first.
-            if (!System.IO.File.Exists(aPath))
+            if (!File.Exists(aPath))
             {
                 Console.Write(aPath + " no find! Check the file!\n");
                 return null;
