@@ -114,8 +114,7 @@ namespace office21
             oBook = null;
             lSheet = null;
             GC.Collect();
-            Process[] execList = Process.GetProcessesByName("EXCEL");
-            foreach (var proc in execList)
+            foreach (var proc in Process.GetProcessesByName("EXCEL"))
             {
                 Console.Write(processId.ToString() + "   " + proc.Id.ToString() + " proc.Id!\n");
                 if (processId == proc.Id)
