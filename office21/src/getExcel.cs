@@ -11,8 +11,7 @@ namespace office21
         {
             // On a 64-bit system from a 32-bit process this resolves to the x86 Program Files
             // folder.
-            string path = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles);
-            return get32byte(path);
+            return get32byte(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles));
 
         }
         
