@@ -53,7 +53,7 @@ namespace office21
             try
             {
                 int pos;
-                lSheet = (oBook.Sheets[1]) as Worksheet;
+                lSheet = oBook.Sheets[1] as Worksheet;
                 Console.Write("  createSheet  columns =  " + lSheet.Rows.Count.ToString() + " lSheet\n");
                 // Zoom must be turned off before FitToPagesWide and FitToPagesTall take effect.
                 lSheet.PageSetup.Zoom = false;
